@@ -87,10 +87,6 @@ namespace NLog
                     enable = false;
                     return;
                 }
-                // Runs after enable was set to false above, and ClearExpireDays returns when
-                // enable is false.
-                ClearExpireDays(days);
-
                 NLog.Config.LoggingConfiguration config = new NLog.Config.LoggingConfiguration();
                 if (type == OutputType.Database)
                 {
@@ -184,6 +180,8 @@ namespace NLog
                 LogManager.Configuration=config;
                 logger = LogManager.GetLogger("SELVENOLogger");
                 enable = true;
+                // Clears only once logging is enabled, as ClearExpireDays returns while it is off.
+                if (autoclear) ClearExpireDays(days);
             }
             catch
             {

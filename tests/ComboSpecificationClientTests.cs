@@ -1,0 +1,103 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using Brarovo.Front.Api.Integration.Combo;
+using Brarovo.Front.Api.Integration.Combo.Common;
+using Brarovo.Front.Api.Integration.Combo.Rest.ComboCheckAndPrice;
+using Brarovo.Front.Api.Integration.Combo.Rest.Update;
+using LoyaltyServer;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace Tests
+{
+    public class ComboSpecificationClientTests : IClassFixture<ComboSpecificationClientTests.Server>
+    {
+        private static readonly Guid Lunch = Guid.Parse("b0a4c2f1-3e5d-4c7a-8b9e-1d2f3a4b5c01");
+        private static readonly Guid LunchMain = Guid.Parse("c1d2e3f4-0000-4000-8000-000000000101");
+        private static readonly Guid LunchDrink = Guid.Parse("c1d2e3f4-0000-4000-8000-000000000102");
+
+        /// <summary>
+        /// The stand-in on a free loopback port, and every client the tests need: the client's
+        /// HttpClient is static, so all are created before the first request.
+        /// </summary>
+        public sealed class Server : IDisposable
+        {
+            private readonly LoyaltyServerStub _stub;
+            public readonly Uri Address;
+            public readonly ComboSpecificationClient Combos, Prices, WrongPassword;
+
+            public Server()
+            {
+                var listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                Address = new Uri("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
+                listener.Stop();
+                _stub = new LoyaltyServerStub(Address.ToString(), "crm", "secret");
+                _stub.Start();
+                Combos = new ComboSpecificationClient(Address, "crm", "secret", null);
+                Prices = new ComboSpecificationClient(Address, "crm", "secret", null);
+                WrongPassword = new ComboSpecificationClient(Address, "crm", "wrong", null);
+            }
+
+            public void Dispose()
+            {
+                _stub.Stop();
+            }
+        }
+
+        private readonly Server _server;
+
+        public ComboSpecificationClientTests(Server server)
+        {
+            _server = server;
+        }
+
+        private static List<ComboGroupInfo> Choose(string main, string drink)
+        {
+            return new List<ComboGroupInfo>
+            {
+                new ComboGroupInfo(LunchMain, new List<ComboOrderItem> { new ComboOrderItem { Id = Guid.NewGuid(), ProductCode = main, Amount = 1 } }),
+                new ComboGroupInfo(LunchDrink, new List<ComboOrderItem> { new ComboOrderItem { Id = Guid.NewGuid(), ProductCode = drink, Amount = 1 } }),
+            };
+        }
+
+        [Fact]
+        public void GetCombosReturnsTheCombosOfEveryProgram()
+        {
+            var programs = JsonConvert.DeserializeObject<List<LoyaltyProgramResult>>(File.ReadAllText("programs.json"));
+
+            // The first call carries no token: it gets a 401, fetches one and sends again.
+            var combos = _server.Combos.GetCombos();
+
+            Assert.Equal(2, combos.Count);
+            Assert.Equal(programs.SelectMany(p => p.Combos).Select(c => c.SourceActionId), combos.Select(c => c.SourceActionId));
+        }
+
+        [Fact]
+        public void CheckComboRequestPricesACorrectlyFilledComboOnly()
+        {
+            // Size L of the cheeseburger (440), plus 30 for it and 25 for the juice.
+            Assert.Equal(495m, _server.Prices.CheckComboRequest(Lunch, "L", Choose("CHEESEBURGER", "JUICE")));
+            Assert.Equal(-1m, _server.Prices.CheckComboRequest(Lunch, "L", Choose("JUICE", "COLA")));
+        }
+
+        [Fact]
+        public void AWrongPasswordGivesNoCombosAndNoPrice()
+        {
+            Assert.Empty(_server.WrongPassword.GetCombos());
+            Assert.Equal(-1m, _server.WrongPassword.CheckComboRequest(Lunch, "M", Choose("BURGER", "COLA")));
+        }
+
+        [Fact]
+        public void ConstructorRefusesBlankCredentialsAndANullAddress()
+        {
+            Assert.Equal("crmId", Assert.Throws<ArgumentException>(() => new ComboSpecificationClient(_server.Address, " ", "secret", null)).ParamName);
+            Assert.Equal("password", Assert.Throws<ArgumentException>(() => new ComboSpecificationClient(_server.Address, "crm", "", null)).ParamName);
+            Assert.Equal("baseAddress", Assert.Throws<ArgumentNullException>(() => new ComboSpecificationClient(null, "crm", "secret", null)).ParamName);
+        }
+    }
+}
