@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
 using Brarovo.Front.Api.Integration.Combo;
 using Brarovo.Front.Api.Integration.Combo.Common;
 using Brarovo.Front.Api.Integration.Combo.Rest.ComboCheckAndPrice;
@@ -20,9 +23,17 @@ namespace Tests
         private static readonly Guid LunchMain = Guid.Parse("c1d2e3f4-0000-4000-8000-000000000101");
         private static readonly Guid LunchDrink = Guid.Parse("c1d2e3f4-0000-4000-8000-000000000102");
 
+        private static Uri FreeAddress()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var address = new Uri("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
+            listener.Stop();
+            return address;
+        }
+
         /// <summary>
-        /// The stand-in on a free loopback port, and every client the tests need: the client's
-        /// HttpClient is static, so all are created before the first request.
+        /// The stand-in on a free loopback port, and the clients the tests share.
         /// </summary>
         public sealed class Server : IDisposable
         {
@@ -32,10 +43,7 @@ namespace Tests
 
             public Server()
             {
-                var listener = new TcpListener(IPAddress.Loopback, 0);
-                listener.Start();
-                Address = new Uri("http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/");
-                listener.Stop();
+                Address = FreeAddress();
                 _stub = new LoyaltyServerStub(Address.ToString(), "crm", "secret");
                 _stub.Start();
                 Combos = new ComboSpecificationClient(Address, "crm", "secret", null);
@@ -90,6 +98,47 @@ namespace Tests
         {
             Assert.Empty(_server.WrongPassword.GetCombos());
             Assert.Equal(-1m, _server.WrongPassword.CheckComboRequest(Lunch, "M", Choose("BURGER", "COLA")));
+        }
+
+        [Fact]
+        public void ATokenThatStaysRefusedEndsTheCallsAndEachClientKeepsItsAddress()
+        {
+            Assert.Equal(2, new ComboSpecificationClient(_server.Address, "crm", "secret", null).GetCombos().Count);
+
+            // Hands out tokens, then answers 401 to every combo request.
+            var refusing = new HttpListener();
+            refusing.Prefixes.Add(FreeAddress().ToString());
+            refusing.Start();
+            new Thread(() =>
+            {
+                while (refusing.IsListening)
+                {
+                    try
+                    {
+                        var context = refusing.GetContext();
+                        var token = context.Request.Url.AbsolutePath == "/api/v2/getAccessToken";
+                        context.Response.StatusCode = token ? 200 : 401;
+                        var body = Encoding.UTF8.GetBytes(token ? "\"token\"" : "{}");
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                    catch (Exception)
+                    {
+                        return;
+                    }
+                }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                var client = new ComboSpecificationClient(new Uri(refusing.Prefixes.First()), "crm", "secret", null);
+                var calls = Task.Run(() => client.GetCombos().Count == 0 && client.CheckComboRequest(Lunch, "M", Choose("BURGER", "COLA")) == -1m);
+                Assert.True(calls.Wait(TimeSpan.FromSeconds(10)), "the client kept retrying");
+                Assert.True(calls.Result);
+            }
+            finally
+            {
+                refusing.Close();
+            }
         }
 
         [Fact]

@@ -45,21 +45,26 @@ namespace Tests
                 return reader.ReadToEnd();
         }
 
-        /// <summary>
-        /// Runs LogWrapper's static constructor again, as a program's first use does.
-        /// </summary>
-        private static void RestartFrom(string workingDirectory)
+        private static void RunIn(string workingDirectory, Action action)
         {
             var previous = Environment.CurrentDirectory;
             Environment.CurrentDirectory = workingDirectory;
             try
             {
-                typeof(LogWrapper).TypeInitializer.Invoke(null, null);
+                action();
             }
             finally
             {
                 Environment.CurrentDirectory = previous;
             }
+        }
+
+        /// <summary>
+        /// Runs LogWrapper's static constructor again, as a program's first use does.
+        /// </summary>
+        private static void RestartFrom(string workingDirectory)
+        {
+            RunIn(workingDirectory, () => typeof(LogWrapper).TypeInitializer.Invoke(null, null));
         }
 
         [Fact]
@@ -97,17 +102,19 @@ namespace Tests
         }
 
         [X64Fact]
-        public void DatabaseModeAddsRowsAndClearsOldOnes()
+        public void DatabaseModeAddsRowsAndClearsOldOnesInTheProgramFolder()
         {
-            File.Delete("Data/Logs.dat");
-            LogWrapper.Initialize(LogWrapper.OutputType.Database, false, 30);
-            Assert.True(File.Exists("Data/Logs.dat"));
+            var data = Path.Combine(Folder, "Data", "Logs.dat");
+            File.Delete(data);
+            // From another working directory, the database is still the one in the program folder.
+            RunIn(Path.GetTempPath(), () => LogWrapper.Initialize(LogWrapper.OutputType.Database, false, 30));
+            Assert.True(File.Exists(data));
             var id = Guid.NewGuid().ToString();
             LogWrapper.Debug(id);
             LogWrapper.Info(id);
             LogWrapper.Exception(new InvalidOperationException(id));
 
-            using (var db = new SQLiteConnection("data source=" + Path.Combine(Folder, "Data", "Logs.dat")))
+            using (var db = new SQLiteConnection("data source=" + data))
             {
                 db.Open();
                 var insert = new SQLiteCommand("insert into applog(timestamp,loglevel,message,content) values(@timestamp,'Debug',@message,'')", db);
@@ -115,7 +122,7 @@ namespace Tests
                 insert.Parameters.AddWithValue("@message", "old " + id);
                 insert.ExecuteNonQuery();
 
-                LogWrapper.ClearExpireDays(30);
+                RunIn(Path.GetTempPath(), () => LogWrapper.ClearExpireDays(30));
 
                 var select = new SQLiteCommand("select loglevel, message from applog where message like @id order by rowid", db);
                 select.Parameters.AddWithValue("@id", "%" + id);
@@ -157,6 +164,10 @@ namespace Tests
         [Fact]
         public void CutMassLogFileKeepsTheSecondHalfOfALargeLog()
         {
+            // Before any log is written there is nothing to cut.
+            if (Directory.Exists(Logs)) Directory.Delete(Logs, true);
+            LogWrapper.CutMassLogFile(2);
+
             const int half = 1024 * 1024;
             var path = MakeLog("Debug", 3, new string('a', half) + new string('b', half));
 

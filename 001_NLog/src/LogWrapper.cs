@@ -90,7 +90,8 @@ namespace NLog
                 NLog.Config.LoggingConfiguration config = new NLog.Config.LoggingConfiguration();
                 if (type == OutputType.Database)
                 {
-                    if (!System.IO.File.Exists("Data/Logs.dat"))
+                    if (!System.IO.File.Exists(System.IO.Path.GetDirectoryName(
+                        System.Reflection.Assembly.GetExecutingAssembly().Location) + "/Data/Logs.dat"))
                     {
                         CreateLogDB();
                     }
@@ -98,8 +99,8 @@ namespace NLog
 
                     dbtarget.DBProvider = "SQLITE";
                     dbtarget.Name = "Database";
-                    // The database path is built from the assembly folder, while the existence
-                    // check and CreateLogDB use the working-directory-relative "Data/Logs.dat".
+                    // The database path is built from the assembly folder, as are the existence
+                    // check and CreateLogDB.
                     dbtarget.ConnectionString = String.Format(
                         "data source={0}\\Data\\Logs.dat",
                         System.IO.Path.GetDirectoryName(
@@ -206,20 +207,19 @@ namespace NLog
                 // a time.
                 lock (lockobj)
                 {
-                    logger.Debug(msg);
+                    logger?.Debug(msg);
                 }
             }
         }
 
         public static void Info(string msg)
         {
-            if (logger != null)
+            if (enable && logger != null)
             {
                 lock (lockobj)
                 {
-                    // Writes at Debug level. Unlike Debug, it checks neither enable nor
-                    // diagnostics mode, only that a logger exists.
-                    logger.Debug(msg);
+                    // Writes at Debug level. Unlike Debug, it does not check diagnostics mode.
+                    logger?.Debug(msg);
                 }
             }
         }
@@ -231,7 +231,7 @@ namespace NLog
                 lock (lockobj)
                 {
                     // Logged at Error level, so in file mode it goes to the Error file.
-                    logger.ErrorException(ex.Message, ex);
+                    logger?.ErrorException(ex.Message, ex);
                 }
             }
         }
@@ -277,9 +277,10 @@ namespace NLog
             {
                 try
                 {
-                    // SQLite is loaded by reflection from the working directory, so no
-                    // compile-time reference is needed.
-                    System.Reflection.Assembly lib1 = System.Reflection.Assembly.LoadFrom("System.Data.SQLite.dll");
+                    // SQLite is loaded by reflection from the assembly folder, so no compile-time
+                    // reference is needed.
+                    System.Reflection.Assembly lib1 = System.Reflection.Assembly.LoadFrom(System.IO.Path.GetDirectoryName(
+                        System.Reflection.Assembly.GetExecutingAssembly().Location) + "/System.Data.SQLite.dll");
                     Type conType = lib1.GetType("System.Data.SQLite.SQLiteConnection", true);
                     using (System.Data.IDbConnection dbcon = (System.Data.IDbConnection)Activator.CreateInstance(conType))
                     {
@@ -313,6 +314,7 @@ namespace NLog
         {
             string directory = System.IO.Path.GetDirectoryName(
             System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\Logs";
+            if (!System.IO.Directory.Exists(directory)) return;
             System.IO.DirectoryInfo di = new System.IO.DirectoryInfo(directory);
             System.IO.FileInfo[] fis = di.GetFiles("*.log");
             if (fis.Length == 0) return;
@@ -356,7 +358,13 @@ namespace NLog
                         fi.Delete();
                         System.IO.File.Move(destfilepath, fi.FullName);
                     }
-                    catch { }
+                    catch
+                    {
+                        // While the original remains, the trimmed copy is dropped; once it is gone,
+                        // the copy is kept under its GUID name.
+                        try { if (System.IO.File.Exists(fi.FullName)) System.IO.File.Delete(destfilepath); }
+                        catch { }
+                    }
                 }
                 
             }
@@ -371,7 +379,7 @@ namespace NLog
                 string superfilepath = "NLog.Logs.dat";
                 // The resource name is the default namespace plus the file name, so it changes if
                 // the embedded file or namespace is renamed.
-                System.IO.Stream resFilestream = assembly.GetManifestResourceStream(superfilepath);
+                using System.IO.Stream resFilestream = assembly.GetManifestResourceStream(superfilepath);
                 // 通过大小确定缓冲区大小
                 Int32 filesize = (Int32)resFilestream.Length;
                 byte[] superbytes = new byte[filesize];
@@ -380,12 +388,13 @@ namespace NLog
                 resFilestream.Read(superbytes, 0, filesize);
                 
                 // 通过绝对路径，创建文件
-                if (!System.IO.Directory.Exists("Data"))
+                string datadir = System.IO.Path.GetDirectoryName(assembly.Location) + "/Data";
+                if (!System.IO.Directory.Exists(datadir))
                 {
-                    System.IO.Directory.CreateDirectory("Data");
+                    System.IO.Directory.CreateDirectory(datadir);
                 }
                 // Create overwrites any existing file at that path.
-                using (System.IO.FileStream fs = new System.IO.FileStream("Data/Logs.dat", System.IO.FileMode.Create))
+                using (System.IO.FileStream fs = new System.IO.FileStream(datadir + "/Logs.dat", System.IO.FileMode.Create))
                 {
                     // 根据文件流，写出目标文件
                     fs.Write(superbytes, 0, superbytes.Length);

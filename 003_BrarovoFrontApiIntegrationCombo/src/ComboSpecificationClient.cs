@@ -21,10 +21,9 @@ namespace Brarovo.Front.Api.Integration.Combo
     public class ComboSpecificationClient : IComboSpecificationClient
     {
         /// <summary>
-        /// One shared HttpClient for the process, so every instance points at the last base address
-        /// assigned.
+        /// Each instance has its own HttpClient, so each keeps its own base address.
         /// </summary>
-        private static readonly HttpClient HttpClient = new HttpClient();
+        private readonly HttpClient HttpClient = new HttpClient();
         private readonly string _crmId;
         private readonly ILogger? _log;
         private readonly string _password;
@@ -49,8 +48,6 @@ namespace Brarovo.Front.Api.Integration.Combo
 
             _password = password ?? throw new ArgumentNullException(nameof(password));
 
-            // Setting BaseAddress on the shared client fails once it has sent a request, so
-            // construct every instance before the first call.
             HttpClient.BaseAddress = baseAddress ?? throw new ArgumentNullException(nameof(baseAddress));
 
             _log = log;
@@ -71,9 +68,9 @@ namespace Brarovo.Front.Api.Integration.Combo
                 // Blocks the calling thread until the response arrives.
                 responseTask.Wait();
 
-                // Retries as long as the reply is 401; GetToken throws when the token request
-                // fails, which ends the loop into the outer catch.
-                while (responseTask.Result.StatusCode == HttpStatusCode.Unauthorized)
+                // Retries once on a 401 with a new token; GetToken throws when the token request
+                // fails, which ends in the outer catch.
+                if (responseTask.Result.StatusCode == HttpStatusCode.Unauthorized)
                 {
                     GetToken();
                     
@@ -138,9 +135,9 @@ namespace Brarovo.Front.Api.Integration.Combo
                 var responseTask = HttpClient.PostAsync("api/v2/comboCheckAndPrice", content);
                 responseTask.Wait();
 
-                // Same renew-and-retry loop as GetCombos; a failed token request throws and ends
+                // Same single renew-and-retry as GetCombos; a failed token request throws and ends
                 // in the catch returning -1.
-                while (responseTask.Result.StatusCode == HttpStatusCode.Unauthorized)
+                if (responseTask.Result.StatusCode == HttpStatusCode.Unauthorized)
                 {
                     GetToken();
 
