@@ -33,22 +33,18 @@ namespace Tests
         }
 
         /// <summary>
-        /// The stand-in on a free loopback port, and the clients the tests share.
+        /// The stand-in on a free loopback port.
         /// </summary>
         public sealed class Server : IDisposable
         {
             private readonly LoyaltyServerStub _stub;
             public readonly Uri Address;
-            public readonly ComboSpecificationClient Combos, Prices, WrongPassword;
 
             public Server()
             {
                 Address = FreeAddress();
                 _stub = new LoyaltyServerStub(Address.ToString(), "crm", "secret");
                 _stub.Start();
-                Combos = new ComboSpecificationClient(Address, "crm", "secret", null);
-                Prices = new ComboSpecificationClient(Address, "crm", "secret", null);
-                WrongPassword = new ComboSpecificationClient(Address, "crm", "wrong", null);
             }
 
             public void Dispose()
@@ -79,7 +75,7 @@ namespace Tests
             var programs = JsonConvert.DeserializeObject<List<LoyaltyProgramResult>>(File.ReadAllText("programs.json"));
 
             // The first call carries no token: it gets a 401, fetches one and sends again.
-            var combos = _server.Combos.GetCombos();
+            var combos = new ComboSpecificationClient(_server.Address, "crm", "secret", null).GetCombos();
 
             Assert.Equal(2, combos.Count);
             Assert.Equal(programs.SelectMany(p => p.Combos).Select(c => c.SourceActionId), combos.Select(c => c.SourceActionId));
@@ -89,15 +85,17 @@ namespace Tests
         public void CheckComboRequestPricesACorrectlyFilledComboOnly()
         {
             // Size L of the cheeseburger (440), plus 30 for it and 25 for the juice.
-            Assert.Equal(495m, _server.Prices.CheckComboRequest(Lunch, "L", Choose("CHEESEBURGER", "JUICE")));
-            Assert.Equal(-1m, _server.Prices.CheckComboRequest(Lunch, "L", Choose("JUICE", "COLA")));
+            var client = new ComboSpecificationClient(_server.Address, "crm", "secret", null);
+            Assert.Equal(495m, client.CheckComboRequest(Lunch, "L", Choose("CHEESEBURGER", "JUICE")));
+            Assert.Equal(-1m, client.CheckComboRequest(Lunch, "L", Choose("JUICE", "COLA")));
         }
 
         [Fact]
         public void AWrongPasswordGivesNoCombosAndNoPrice()
         {
-            Assert.Empty(_server.WrongPassword.GetCombos());
-            Assert.Equal(-1m, _server.WrongPassword.CheckComboRequest(Lunch, "M", Choose("BURGER", "COLA")));
+            var client = new ComboSpecificationClient(_server.Address, "crm", "wrong", null);
+            Assert.Empty(client.GetCombos());
+            Assert.Equal(-1m, client.CheckComboRequest(Lunch, "M", Choose("BURGER", "COLA")));
         }
 
         [Fact]
