@@ -1,4 +1,4 @@
-// Stand-in for the loyalty server that 003's ComboSpecificationClient calls: a console program on HttpListener.
+// Stand-in for the loyalty server that ComboSpecificationClient calls: a console program on HttpListener.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,7 +17,7 @@ namespace LoyaltyServer
 {
     /// <summary>
     /// Serves getAccessToken, update and comboCheckAndPrice with the loyalty programs read from
-    /// programs.json beside this assembly, in the wire format of 003's own classes.
+    /// programs.json beside this assembly, in the wire format of the combo client's own classes.
     /// </summary>
     public class LoyaltyServerStub
     {

@@ -1,4 +1,4 @@
-// Stand-in for the loyalty server that 003's ComboSpecificationClient calls: a console program on HttpListener.
+// Stand-in for the loyalty server that ComboSpecificationClient calls: a console program on HttpListener.
 using System;
 using System.Threading;
 

@@ -1,6 +1,6 @@
 /*
  * Stand-in for Windows' kernel32 on Linux, built into libkernel32.so, which Mono loads for
- * DllImport("kernel32"). It holds only the calls that 001_NLog makes.
+ * DllImport("kernel32"). It holds only the calls that NLog.LogWrapper makes.
  */
 #define _GNU_SOURCE
 #include <ctype.h>
