@@ -79,7 +79,7 @@ namespace NLog
                 StringBuilder disable = new StringBuilder(255);
                 // The settings file path is relative, so it is resolved against the current
                 // working directory, not the program folder.
-                int result = GetPrivateProfileString("NLog", "Disable", "", disable, 255, "./NLog.cfg");
+                GetPrivateProfileString("NLog", "Disable", "", disable, disable.Capacity, "./NLog.cfg");
                 // Only the exact value "1" disables logging. An empty or any other value lets
                 // configuration continue.
                 if (disable.ToString().Equals("1")) 
@@ -279,9 +279,9 @@ namespace NLog
                 {
                     // SQLite is loaded by reflection from the assembly folder, so no compile-time
                     // reference is needed.
-                    System.Reflection.Assembly lib1 = System.Reflection.Assembly.LoadFrom(System.IO.Path.GetDirectoryName(
+                    System.Reflection.Assembly sqliteAssembly = System.Reflection.Assembly.LoadFrom(System.IO.Path.GetDirectoryName(
                         System.Reflection.Assembly.GetExecutingAssembly().Location) + "/System.Data.SQLite.dll");
-                    Type conType = lib1.GetType("System.Data.SQLite.SQLiteConnection", true);
+                    Type conType = sqliteAssembly.GetType("System.Data.SQLite.SQLiteConnection", true);
                     using (System.Data.IDbConnection dbcon = (System.Data.IDbConnection)Activator.CreateInstance(conType))
                     {
                         dbcon.ConnectionString = String.Format(
@@ -300,7 +300,7 @@ namespace NLog
                         cmd.Parameters.Add(para);
                         // Failures while opening or deleting are swallowed, so clearing never
                         // interrupts the caller.
-                        int result = cmd.ExecuteNonQuery();
+                        cmd.ExecuteNonQuery();
                     }
                 }
                 catch { }
@@ -322,7 +322,7 @@ namespace NLog
             {
                 // Integer division truncates to whole megabytes. A 2,621,440-byte file counts as 2
                 // MB, so with sizeMB = 3 it is skipped.
-                if (fi.Length / 1024 / 1024 < (long)sizeMB) continue;
+                if (fi.Length / 1024 / 1024 < sizeMB) continue;
                 string filename = System.IO.Path.GetFileNameWithoutExtension(fi.FullName);
                 string datestr = filename.Replace("Debug_", "");
                 datestr = datestr.Replace("Error_", "");
@@ -344,12 +344,12 @@ namespace NLog
                                 // Copies in 512 KB blocks, so a large file is never held in memory
                                 // at once.
                                 byte[] bt = new byte[512 * 1024];
-                                int c = fs.Read(bt, 0, 512 * 1024);
+                                int c = fs.Read(bt, 0, bt.Length);
                                 while (c > 0)
                                 {
                                     fsnew.Write(bt, 0, c);
                                     fsnew.Flush();
-                                    c = fs.Read(bt, 0, 512 * 1024);
+                                    c = fs.Read(bt, 0, bt.Length);
                                 }
                             }
                         }
@@ -376,16 +376,16 @@ namespace NLog
             try
             {
                 System.Reflection.Assembly assembly = System.Reflection.Assembly.GetExecutingAssembly();
-                string superfilepath = "NLog.Logs.dat";
+                string resourceName = "NLog.Logs.dat";
                 // The resource name is the default namespace plus the file name, so it changes if
                 // the embedded file or namespace is renamed.
-                using System.IO.Stream resFilestream = assembly.GetManifestResourceStream(superfilepath);
+                using System.IO.Stream resFilestream = assembly.GetManifestResourceStream(resourceName);
                 // 通过大小确定缓冲区大小
                 Int32 filesize = (Int32)resFilestream.Length;
-                byte[] superbytes = new byte[filesize];
+                byte[] resourceBytes = new byte[filesize];
                 // Assumes a single Read returns the whole resource, which the size-matched buffer
                 // relies on.
-                resFilestream.Read(superbytes, 0, filesize);
+                resFilestream.Read(resourceBytes, 0, filesize);
                 
                 // 通过绝对路径，创建文件
                 string datadir = System.IO.Path.GetDirectoryName(assembly.Location) + "/Data";
@@ -397,7 +397,7 @@ namespace NLog
                 using (System.IO.FileStream fs = new System.IO.FileStream(datadir + "/Logs.dat", System.IO.FileMode.Create))
                 {
                     // 根据文件流，写出目标文件
-                    fs.Write(superbytes, 0, superbytes.Length);
+                    fs.Write(resourceBytes, 0, resourceBytes.Length);
                 }
                 return true;
             }
@@ -412,7 +412,7 @@ namespace NLog
         {
             StringBuilder result = new StringBuilder(255);
 
-            int ret_len = GetPrivateProfileString("NLog", "OutputType", "", result, 255, "./NLog.cfg");
+            GetPrivateProfileString("NLog", "OutputType", "", result, result.Capacity, "./NLog.cfg");
             // Comparison is case-insensitive. "File" and "DATABASE" are accepted, and anything
             // else means no logging.
             string type = result.ToString().ToLower();
