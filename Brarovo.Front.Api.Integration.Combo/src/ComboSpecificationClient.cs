@@ -23,7 +23,7 @@ namespace Brarovo.Front.Api.Integration.Combo
         /// <summary>
         /// Each instance has its own HttpClient, so each keeps its own base address.
         /// </summary>
-        private readonly HttpClient HttpClient = new HttpClient();
+        private readonly HttpClient _httpClient = new HttpClient();
         private readonly string _crmId;
         private readonly ILogger? _log;
         private readonly string _password;
@@ -48,7 +48,7 @@ namespace Brarovo.Front.Api.Integration.Combo
 
             _password = password ?? throw new ArgumentNullException(nameof(password));
 
-            HttpClient.BaseAddress = baseAddress ?? throw new ArgumentNullException(nameof(baseAddress));
+            _httpClient.BaseAddress = baseAddress ?? throw new ArgumentNullException(nameof(baseAddress));
 
             _log = log;
         }
@@ -63,7 +63,7 @@ namespace Brarovo.Front.Api.Integration.Combo
             {
                 var content = BuildUpdateRequest();
                 _log?.Trace("GetCombos: sending request to api/v2/update");
-                var responseTask = HttpClient.PostAsync("api/v2/update", content);
+                var responseTask = _httpClient.PostAsync("api/v2/update", content);
 
                 // Blocks the calling thread until the response arrives.
                 responseTask.Wait();
@@ -78,7 +78,7 @@ namespace Brarovo.Front.Api.Integration.Combo
                     
                     // The body is rebuilt because the old content carries the stale token header.
                     content = BuildUpdateRequest();
-                    responseTask = HttpClient.PostAsync("api/v2/update", content);
+                    responseTask = _httpClient.PostAsync("api/v2/update", content);
                 
                     responseTask.Wait();
                 }
@@ -132,7 +132,7 @@ namespace Brarovo.Front.Api.Integration.Combo
                 var (content, rawRequest) = BuildCheckComboRequest(sourceActionId, comboSize, comboItems);
                 _log?.Trace("CheckComboRequest: sending request to api/v2/comboCheckAndPrice");
 
-                var responseTask = HttpClient.PostAsync("api/v2/comboCheckAndPrice", content);
+                var responseTask = _httpClient.PostAsync("api/v2/comboCheckAndPrice", content);
                 responseTask.Wait();
 
                 // Same single renew-and-retry as GetCombos; a failed token request throws and ends
@@ -143,7 +143,7 @@ namespace Brarovo.Front.Api.Integration.Combo
 
                     _log?.Trace("CheckComboRequest: unathorized, got new token and trying again");
                     (content, rawRequest) = BuildCheckComboRequest(sourceActionId, comboSize, comboItems);
-                    responseTask = HttpClient.PostAsync("api/v2/comboCheckAndPrice", content);
+                    responseTask = _httpClient.PostAsync("api/v2/comboCheckAndPrice", content);
                 
                     responseTask.Wait();
                 }
@@ -226,7 +226,7 @@ namespace Brarovo.Front.Api.Integration.Combo
             _log?.Trace("GetToken: sending request");
             // Credentials go in the query string, escaped so characters like & or = in them do not
             // break the query.
-            var tokenResponseTask = HttpClient.GetAsync($"api/v2/getAccessToken?userName={Uri.EscapeDataString(_crmId)}&password={Uri.EscapeDataString(_password)}");
+            var tokenResponseTask = _httpClient.GetAsync($"api/v2/getAccessToken?userName={Uri.EscapeDataString(_crmId)}&password={Uri.EscapeDataString(_password)}");
         
             tokenResponseTask.Wait();
             _log?.Trace("GetToken: got response");
@@ -243,7 +243,7 @@ namespace Brarovo.Front.Api.Integration.Combo
             }
             else
             {
-                throw new AuthenticationException($"Token error from service: {HttpClient.BaseAddress}");
+                throw new AuthenticationException($"Token error from service: {_httpClient.BaseAddress}");
             }
         }
     }
